@@ -53,26 +53,17 @@ namespace SyroTec.Tests
             Assert.Contains("1.2.3->4.5.6", output);
         }
 
-        [Fact]
-        public void XmlCallerSetsVersionOnly()
+        [Theory]
+        [InlineData("XmlCaller", "3.0", "2.0")]
+        [InlineData("XmlAddon", "1.0", "3.0")]
+        public void SettingsTargetSetsItsChildOnly(string target, string version, string pluginVersion)
         {
             var path = WriteFile("SELDAREX_Caller", "settings.xml", Settings);
 
-            Run("XmlCaller", root, "3.0");
+            Run(target, root, "3.0");
 
-            Assert.Equal("3.0", Child(path, "Version"));
-            Assert.Equal("2.0", Child(path, "PluginVersion"));
-        }
-
-        [Fact]
-        public void XmlAddonSetsPluginVersionOnly()
-        {
-            var path = WriteFile("SELDAREX_Caller", "settings.xml", Settings);
-
-            Run("XmlAddon", root, "3.0");
-
-            Assert.Equal("1.0", Child(path, "Version"));
-            Assert.Equal("3.0", Child(path, "PluginVersion"));
+            Assert.Equal(version, Child(path, "Version"));
+            Assert.Equal(pluginVersion, Child(path, "PluginVersion"));
         }
 
         [Fact]
