@@ -27,22 +27,22 @@ namespace SyroTec
                         else Console.WriteLine(pathToServerXML + " doesn't exist");
                         break;
                     case "XmlCaller":
-                        var pathToCallerCaller = System.IO.Path.Combine(args[1], "SELDAREX_Web", "SELDAREX_Caller", "settings.xml");
-                        if (System.IO.File.Exists(pathToCallerCaller))
+                        var pathToCallerXML = System.IO.Path.Combine(args[1], "SELDAREX_Web", "SELDAREX_Caller", "settings.xml");
+                        if (System.IO.File.Exists(pathToCallerXML))
                         {
-                            Console.WriteLine(pathToCallerCaller + " version :");
-                            WriteCallerVersion(pathToCallerCaller, args[2]);
+                            Console.WriteLine(pathToCallerXML + " version :");
+                            WriteCallerVersion(pathToCallerXML, args[2]);
                         }
-                        else Console.WriteLine(pathToCallerCaller + " doesn't exist");
+                        else Console.WriteLine(pathToCallerXML + " doesn't exist");
                         break;
                     case "XmlAddon":
-                        var pathToAddonCaller = System.IO.Path.Combine(args[1], "SELDAREX_Web", "SELDAREX_Caller", "settings.xml");
-                        if (System.IO.File.Exists(pathToAddonCaller))
+                        var pathToAddonXML = System.IO.Path.Combine(args[1], "SELDAREX_Web", "SELDAREX_Caller", "settings.xml");
+                        if (System.IO.File.Exists(pathToAddonXML))
                         {
-                            Console.WriteLine(pathToAddonCaller + " version :");
-                            WriteAddonVersion(pathToAddonCaller, args[2]);
+                            Console.WriteLine(pathToAddonXML + " version :");
+                            WriteAddonVersion(pathToAddonXML, args[2]);
                         }
-                        else Console.WriteLine(pathToAddonCaller + " doesn't exist");
+                        else Console.WriteLine(pathToAddonXML + " doesn't exist");
                         break;
                     default:
                         break;
